@@ -1,6 +1,4 @@
 using GWOPObj;
-using GWOPDictionaries;
-using GWOPUtils;
 using GWOPResources;
 using System.Windows.Forms;
 

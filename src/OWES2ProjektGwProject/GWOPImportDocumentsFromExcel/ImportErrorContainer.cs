@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GWOP.WyciaganieEksportowanieImportowanieLogikaBiznesu.Dictionaries;
 
 
 namespace GWOP2Excel
