@@ -71,6 +71,7 @@ namespace GWOP2Excel.Controllers
                 Workbook workbook = Workbook.Load(fileOpened);
                 fileOpened.Close();
                 var worksheet = workbook.Worksheets[0];
+                SetColumnMove(worksheet);
                 int rowsCount = worksheet.Rows.Count;
 
                 GWOPObj.CZestawienieDokumentowPozycja biezaceZadanie = new GWOPObj.CZestawienieDokumentowPozycja();
@@ -149,7 +150,7 @@ namespace GWOP2Excel.Controllers
                 DATA_ZAPLATY = Convert.ToString(row.Cells[KOLUMNA_DATA_ZAPLATY].Value);
                 DATA_WYSTAWIENIA = Convert.ToString(row.Cells[KOLUMNA_DATA_WYSTAWIENIA].Value);
                 CROSS = Convert.ToString(row.Cells[KOLUMNA_CROSS].Value);
-                ZRODLA = Convert.ToString(row.Cells[KOLUMNA_ZRODLA].Value);
+                ZRODLA = Convert.ToString(row.Cells[KOLUMNA_ZRODLA + colMove].Value);
 
                 ValidateValues(row.Index, NUMER_DOKUMENTU, NUMER_INNY, NAZWA_TOWARU, ZRODLA);
                 ValidateDates(row.Index, DATA_WYSTAWIENIA, DATA_ZAPLATY);

@@ -615,7 +615,7 @@ namespace GWOP2Excel
             string strPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
             strPath = Path.GetDirectoryName(strPath);
 
-            DirectoryInfo dirTemplate = new DirectoryInfo(strPath + @"\Template");
+            DirectoryInfo dirTemplate = new DirectoryInfo(Path.Combine(strPath, "Template"));
 
             FileInfo[] NazwaSzablonuXLS = dirTemplate.GetFiles(fileName);
 
@@ -1037,6 +1037,7 @@ namespace GWOP2Excel
 
                 if (biezaceZadanie.FLAGA_KOSZTY_POSREDNIE_NAGLOWEK)
                     pozycja = cWniosek.DodajDokumentDoKosztowPosrednich(biezaceZadanie);
+                pozycja.NUMER_DOKUMENTU = numerDoTmp;
 
                 if (row.Cells[KOLUMNA_NUMER_INNY - 1]
                     != null) {
