@@ -212,7 +212,7 @@ namespace GWOP2Excel.Tests
 
             ICellStyle suma = arkusz.GetRow(10).GetCell(9).CellStyle;
             Assert.Equal(FillPattern.SolidForeground, suma.FillPattern);
-            Assert.Equal(new byte[] { 192, 192, 192 }, ((NPOI.HSSF.UserModel.HSSFColor)suma.FillForegroundColorColor).GetTriplet());
+            Assert.Equal(new byte[] { 192, 192, 192 }, ((NPOI.HSSF.Util.HSSFColor)suma.FillForegroundColorColor).GetTriplet());
             Assert.Equal(BorderStyle.Thick, suma.BorderTop);
             Assert.Equal("#,##0.00", suma.GetDataFormatString());
             Assert.Equal(BorderStyle.Thin, arkusz.GetRow(7).GetCell(2).CellStyle.BorderLeft);
