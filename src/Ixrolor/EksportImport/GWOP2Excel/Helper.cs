@@ -1398,7 +1398,7 @@ namespace GWOP2Excel
 
         public static uint? SetTabIntValue(WorksheetRow row, ref int colIndex, int rowNumber, int tabNumber, ImportErrorContainer errors) {
             try {
-                return Parse<uint?>((row.Cells[colIndex].Value != null) ? row.Cells[colIndex++].Value.ToString() : "");
+                return Parse<uint?>(Convert.ToString(row.Cells[colIndex++].Value));
             } catch (Exception) {
                 errors.errorList.Add(new ImportError(rowNumber, 0, "Niepoprawna wartość w TAB" + tabNumber + ".",
                     "Wartość musi być liczbą całkowitą.", colIndex.ToString()));
@@ -1408,7 +1408,7 @@ namespace GWOP2Excel
 
         public static decimal? ParseTabDecimalValue(WorksheetRow row, ref int colIndex, int rowNumber, int tabNumber, ImportErrorContainer errors) {
             try {
-                return Parse<decimal>((row.Cells[colIndex].Value != null) ? row.Cells[colIndex++].Value.ToString() : "");
+                return Parse<decimal>(Convert.ToString(row.Cells[colIndex++].Value));
             } catch (Exception) {
                 errors.errorList.Add(new ImportError(rowNumber, 0, "Niepoprawna wartość w TAB6" + tabNumber + ".",
                     "Wartość musi być liczbą dziesiętną.", colIndex.ToString()));
