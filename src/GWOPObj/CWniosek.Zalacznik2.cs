@@ -104,6 +104,13 @@ namespace GWOPObj
         public uint? Zal2_1a_Kontynuuja_M { get; set; }
         public uint? Zal2_1a_Kontynuuja_O { get { return Suma(Zal2_1a_Kontynuuja_K, Zal2_1a_Kontynuuja_M); } }
 
+        /// <summary>Komentarze tabel są puste, nie null: eksport zapisuje każdy z nich</summary>
+        public CWniosek()
+        {
+            Zal2_1b_Komentarz = Zal2_2_Komentarz = Zal2_3_Komentarz = Zal2_4_Komentarz = String.Empty;
+            Zal2_5_Komentarz = Zal2_6_Komentarz = Zal2_7_Komentarz = Zal2_8_Komentarz = String.Empty;
+        }
+
         /// <summary>K + M; null, gdy obie są puste</summary>
         internal static uint? Suma(uint? k, uint? m)
         {

@@ -60,7 +60,7 @@ namespace GWOP2Excel.Tests
             CZal2_8Pozycja uzytkownika = w.Zal2_8_Uzytkownika_Dodaj();
             uzytkownika.GrupaDocelowa = "osoby po 50 roku życia"; uzytkownika.Zakonczyly_K = 2; uzytkownika.Zakonczyly_M = 2; uzytkownika.Kontynuuja_K = 1;
 
-            w.Zal2_1b_Komentarz = "k1"; w.Zal2_2_Komentarz = "k2"; w.Zal2_3_Komentarz = "k3"; w.Zal2_4_Komentarz = "k4";
+            w.Zal2_1b_Komentarz = "k1"; w.Zal2_2_Komentarz = "k2"; w.Zal2_4_Komentarz = "k4";
             w.Zal2_5_Komentarz = "k5"; w.Zal2_7_Komentarz = "k6"; w.Zal2_6_Komentarz = "k7"; w.Zal2_8_Komentarz = "k8";
             return w;
         }
@@ -112,7 +112,7 @@ namespace GWOP2Excel.Tests
             Assert.Equal(new object[] { 10d, 5d, 15d, 12d, 2d, 3d, "k1" }, Komorki(plik, 0, 20, 1, 0, 20, 2, 0, 20, 3, 0, 20, 12, 0, 20, 16, 0, 20, 18, 0, 22, 1));
             // Tab 2-5: tekst wiersza, liczby i ogółem
             Assert.Equal(new object[] { "Bezrobotni", 4d, 7d, 13d, "Nie dotyczy", "k2" }, Komorki(plik, 1, 14, 1, 1, 14, 2, 1, 14, 4, 1, 14, 7, 1, 21, 1, 1, 32, 2));
-            Assert.Equal(new object[] { "25-54 lata", 5d, 9d, "k3" }, Komorki(plik, 2, 14, 1, 2, 14, 4, 2, 14, 7, 2, 16, 2));
+            Assert.Equal(new object[] { "25-54 lata", 5d, 9d, "" }, Komorki(plik, 2, 14, 1, 2, 14, 4, 2, 14, 7, 2, 16, 2));
             Assert.Equal(new object[] { "Ponadgimnazjalne", 6d, 11d, "k4" }, Komorki(plik, 3, 16, 1, 3, 16, 4, 3, 16, 7, 3, 18, 2));
             Assert.Equal(new object[] { "MSP ogółem", 5d, 4d, "k5" }, Komorki(plik, 4, 14, 1, 4, 14, 2, 4, 14, 3, 4, 15, 2));
             // Tab 6: ogółem MSP, mikro, "NIE" (tabela dotyczy projektu)
