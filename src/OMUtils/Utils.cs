@@ -10,10 +10,9 @@ namespace OMUtils
         public static bool CzyDwaZnakiPoPrzecinku(string liczba)
         {
             string tekst = liczba.Trim();
-            int separator = tekst.IndexOf(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
-            if (separator < 0)
-                return true;
-            return tekst.Length - separator - CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator.Length <= 2;
+            string separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            int indeks = tekst.IndexOf(separator);
+            return indeks < 0 || tekst.Length - indeks - separator.Length <= 2;
         }
     }
 }
