@@ -178,9 +178,19 @@ namespace Infragistics.Documents.Excel
             this.worksheet = worksheet;
         }
 
+        // The region takes the value of the first cell holding one, across and then down from the top left;
+        // the values of the other cells are lost.
         public WorksheetMergedCellsRegion Add(int firstRow, int firstColumn, int lastRow, int lastColumn)
         {
             WorksheetMergedCellsRegion region = new WorksheetMergedCellsRegion(worksheet, firstRow, firstColumn, lastRow, lastColumn);
+            object value = null;
+            foreach (WorksheetCell cell in region)
+            {
+                if (value == null)
+                    value = cell.Value;
+                cell.Value = null;
+            }
+            worksheet.Rows[firstRow].Cells[firstColumn].Value = value;
             worksheet.Sheet.AddMergedRegion(region.Range);
             return region;
         }

@@ -208,7 +208,8 @@ namespace GWOP2Excel.Tests
             Assert.Equal("2012-04-20", Pliki.Wartosc(arkusz, 7, 4));
             Assert.Equal(new object[] { 2d, "FV/3/2012", "2012-05-12", 250.5 }, new[] { 0, 1, 4, 10 }.Select(k => Pliki.Wartosc(arkusz, 8, k)));
             Assert.Equal(new object[] { "suma ogółem w PLN", 1530.45, 1300.37, 1250.87, 230.08 },
-                new[] { 7, 8, 9, 10, 11 }.Select(k => Pliki.Wartosc(arkusz, 10, k)));
+                new[] { 0, 8, 9, 10, 11 }.Select(k => Pliki.Wartosc(arkusz, 10, k)));
+            Assert.Null(Pliki.Wartosc(arkusz, 10, 7));
 
             ICellStyle suma = arkusz.GetRow(10).GetCell(9).CellStyle;
             Assert.Equal(FillPattern.SolidForeground, suma.FillPattern);
