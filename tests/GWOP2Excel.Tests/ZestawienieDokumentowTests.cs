@@ -216,6 +216,7 @@ namespace GWOP2Excel.Tests
             Assert.Equal(new byte[] { 192, 192, 192 }, ((NPOI.HSSF.Util.HSSFColor)suma.FillForegroundColorColor).GetTriplet());
             Assert.Equal(BorderStyle.Thick, suma.BorderTop);
             Assert.Equal("#,##0.00", suma.GetDataFormatString());
+            Assert.Equal("#,##0.00", arkusz.GetRow(6).GetCell(8).CellStyle.GetDataFormatString());
             Assert.Equal(BorderStyle.Thin, arkusz.GetRow(7).GetCell(2).CellStyle.BorderLeft);
             Assert.Equal(FillPattern.SolidForeground, arkusz.GetRow(6).GetCell(1).CellStyle.FillPattern);
             Assert.Equal(BorderStyle.Medium, arkusz.GetRow(4).GetCell(5).CellStyle.BorderBottom);

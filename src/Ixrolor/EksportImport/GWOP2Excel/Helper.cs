@@ -869,7 +869,7 @@ namespace GWOP2Excel
                 }
             }
 
-            backgroundArea = new WorksheetRegion(workSheet, 7, 7, wiersz, 11);
+            backgroundArea = new WorksheetRegion(workSheet, 6, 7, wiersz, 11);
             foreach (WorksheetCell wCell in backgroundArea)
             {
                 if (wCell.ColumnIndex == 7 && wCell.RowIndex != wiersz)
