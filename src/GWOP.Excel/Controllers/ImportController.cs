@@ -67,9 +67,11 @@ namespace GWOP2Excel.Controllers
 
                 int rowIndex = 1;
 
-                FileStream fileOpened = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                Workbook workbook = Workbook.Load(fileOpened);
-                fileOpened.Close();
+                Workbook workbook;
+                using (FileStream fileOpened = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    workbook = Workbook.Load(fileOpened);
+                }
                 var worksheet = workbook.Worksheets[0];
                 SetColumnMove(worksheet);
                 int rowsCount = worksheet.Rows.Count;
@@ -139,6 +141,11 @@ namespace GWOP2Excel.Controllers
                 errors.ZaimportowanePozycje++;
                 if (biezaceZadanie.FLAGA_ZADANIE) newRow = cWniosek.DodajDokumentDoZestawienia(biezaceZadanie);
                 if (biezaceZadanie.FLAGA_KOSZTY_POSREDNIE_NAGLOWEK) newRow = cWniosek.DodajDokumentDoKosztowPosrednich(biezaceZadanie);
+                if (newRow == null)
+                {//dokument przed pierwszym zadaniem
+                    errors.AddError(row.Index, KOLUMNA_ZADANIE, string.Empty);
+                    return;
+                }
 
                 newRow.NUMER_DOKUMENTU = NUMER_DOKUMENTU;
                 NAZWA_TOWARU = Convert.ToString(row.Cells[KOLUMNA_NAZWA_TOWARU].Value);
@@ -339,9 +346,11 @@ namespace GWOP2Excel.Controllers
         {
             try
             {
-                FileStream fileOpened = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                Workbook workbook = Workbook.Load(fileOpened);
-                fileOpened.Close();
+                Workbook workbook;
+                using (FileStream fileOpened = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    workbook = Workbook.Load(fileOpened);
+                }
 
                 Worksheet worksheet = null;
                 int col = 0;
@@ -444,7 +453,7 @@ namespace GWOP2Excel.Controllers
                             GWOPObj.CZal2_6Pozycja newPozycja = tmpWniosek.Zal2_6_Dodatkowe_Dodaj();
                             try
                             {
-                                ImportPozycjaZal2Tab7AddExcel(ref rowIndex, worksheet.Rows[i], ref col, newPozycja);
+                                ImportPozycjaZal2Tab7AddExcel(ref i, worksheet.Rows[i], ref col, newPozycja);
                                 if(newPozycja.Row.MrMp.Mp.K.Type.HasValue && newPozycja.Row.MrMp.Mp.M.Type.HasValue
                                     && newPozycja.Row.MrMp.Mr.K.Type.HasValue && newPozycja.Row.MrMp.Mr.M.Type.HasValue) {
                                         newPozycja.CalcTotalOnImport();
@@ -453,7 +462,7 @@ namespace GWOP2Excel.Controllers
                             }
                             catch (Exception)
                             {
-                                errors.errorList.Add(new ImportError(rowIndex, 0, "Niepoprawna wartość w TAB7.", "Wartość musi być liczbą dziesiętną.", col.ToString()));
+                                errors.errorList.Add(new ImportError(i + 1, 0, "Niepoprawna wartość w TAB7.", "Wartość musi być liczbą dziesiętną.", col.ToString()));
                             }
                         }
                     }
@@ -478,7 +487,7 @@ namespace GWOP2Excel.Controllers
 
 
                 //koniec importu - ustaw wartości modyfikowanego załącznika 2  lub wartości z migawki
-                if (errors.errorList.Count > 0)
+                if (errors.errorList.Count > 0 || errors.UnexpectedError)
                 {
                     cWniosek.RecoverAttachement2FromCopy();
                 }
@@ -568,6 +577,10 @@ namespace GWOP2Excel.Controllers
                         {//it is last zakladka, we simulate that we found signature, so function now can return last index when data exist
                             exitFlag = true;
                         }
+                        else
+                        {
+                            break;
+                        }
                     }
                 }
                 else//when this cell is not empty we not found end, so we need to read from next row
@@ -642,15 +655,16 @@ namespace GWOP2Excel.Controllers
 
                 cells = row.Cells;
                 obj = cells[colIndex++].Value;
-                if (Decimal.TryParse(obj.ToString(), out parseResult))
-                {
-                    Helper.SetTabDecimalValue(wiersz, row, colIndex, pozycja.Row.MrMp.Mr.M, parseResult, 7, errors);
-                }
-                else
-                {
-                    pozycja.Row.MrMp.Mr.M.Type = GWOPObj.CWniosek.Type6.Text; 
-                    Helper.SetTabTextValue(wiersz, row, colIndex, pozycja.Row.MrMp.Mr.M, obj.ToString(), 7, errors);
-                }
+                if (obj != null)
+                    if (Decimal.TryParse(obj.ToString(), out parseResult))
+                    {
+                        Helper.SetTabDecimalValue(wiersz, row, colIndex, pozycja.Row.MrMp.Mr.M, parseResult, 7, errors);
+                    }
+                    else
+                    {
+                        pozycja.Row.MrMp.Mr.M.Type = GWOPObj.CWniosek.Type6.Text; 
+                        Helper.SetTabTextValue(wiersz, row, colIndex, pozycja.Row.MrMp.Mr.M, obj.ToString(), 7, errors);
+                    }
             }
             else
             {
@@ -699,15 +713,16 @@ namespace GWOP2Excel.Controllers
 
                 cells = row.Cells;
                 obj = cells[colIndex++].Value;
-                if (Decimal.TryParse(obj.ToString(), out parseResult))
-                {
-                    Helper.SetTabDecimalValue(wiersz, row, colIndex, pozycja.Row.MrMp.Mp.M, parseResult, 7, errors);
-                }
-                else
-                {
-                    pozycja.Row.MrMp.Mp.M.Type = GWOPObj.CWniosek.Type6.Text; 
-                    Helper.SetTabTextValue(wiersz, row, colIndex, pozycja.Row.MrMp.Mp.M, obj.ToString(), 7, errors);
-                }
+                if (obj != null)
+                    if (Decimal.TryParse(obj.ToString(), out parseResult))
+                    {
+                        Helper.SetTabDecimalValue(wiersz, row, colIndex, pozycja.Row.MrMp.Mp.M, parseResult, 7, errors);
+                    }
+                    else
+                    {
+                        pozycja.Row.MrMp.Mp.M.Type = GWOPObj.CWniosek.Type6.Text; 
+                        Helper.SetTabTextValue(wiersz, row, colIndex, pozycja.Row.MrMp.Mp.M, obj.ToString(), 7, errors);
+                    }
             }else{
                 colIndex +=1;
             }
@@ -867,7 +882,7 @@ namespace GWOP2Excel.Controllers
                     GWOPObj.CZal2_8Pozycja newPozycja = tmpWniosek.Zal2_8_Uzytkownika_Dodaj();
                     try
                     {
-                        ImportPozycjaZal2Tab8AddExcel(ref rowIndex, worksheet.Rows[i], ref col, newPozycja);
+                        ImportPozycjaZal2Tab8AddExcel(ref i, worksheet.Rows[i], ref col, newPozycja);
                     }
                     catch (Exception)
                     {
@@ -945,9 +960,11 @@ namespace GWOP2Excel.Controllers
         {
             try
             {
-                FileStream fileOpened = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                Workbook workbook = Workbook.Load(fileOpened);
-                fileOpened.Close();
+                Workbook workbook;
+                using (FileStream fileOpened = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    workbook = Workbook.Load(fileOpened);
+                }
 
                 Worksheet worksheet;
 
