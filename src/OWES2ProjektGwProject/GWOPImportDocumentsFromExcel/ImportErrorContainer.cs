@@ -69,6 +69,7 @@ namespace GWOP2Excel
 
         public void AddError(int RowNumber, int ColumnNumber, string exception, bool startWithZero)
         {
+            ColumnNumber = startWithZero ? ColumnNumber - 1 : ColumnNumber;
             errorList.Add(new ImportError(RowNumber, ColumnNumber, exception, getError(ColumnNumber), getDescription(ColumnNumber)));
         }
 
@@ -126,7 +127,8 @@ namespace GWOP2Excel
             this.WarningDictionary.Add(Zalacznik1Kolumna.NumerKsiegowyEwidecyjny, "Numer księgowy lub ewidencyjny");
             this.WarningDictionary.Add(Zalacznik1Kolumna.DataWystawienia, "Data wystawienia");
             this.WarningDictionary.Add(Zalacznik1Kolumna.DataZaplaty, "Data wystawienia");
-            this.WarningDictionary.Add(Zalacznik1Kolumna.NazwaTowaru, "Nazwa towaru/usługi\tcross-financing");
+            this.WarningDictionary.Add(Zalacznik1Kolumna.NazwaTowaru, "Nazwa towaru/usługi");
+            this.WarningDictionary.Add(Zalacznik1Kolumna.CrossFinancing, "cross-financing");
             this.WarningDictionary.Add(Zalacznik1Kolumna.ZadaniaZlecone, "");
             this.WarningDictionary.Add(Zalacznik1Kolumna.KwotaBrutto, "Kwota brutto nie posiada wartości liczbowej lub nie została zdefiniowana.");
             this.WarningDictionary.Add(Zalacznik1Kolumna.KwotaNetto, "Kwota netto nie posiada wartości liczbowej lub nie została zdefiniowana.");
