@@ -137,8 +137,8 @@ namespace GWOP2Excel
                 wskaznikPOKL.Kod = wskaznikPOKLDic["kod"].ToString();
                 wskaznikPOKL.Nazwa = wskaznikPOKLDic["name"].ToString();
 
-                wskaznikPOKL.WartoscBazowa = ParseDecimalWithValidation(row.Index, row.Cells[KOLUMNA_WARTOSC_BAZOWA].Value.ToString(), KOLUMNA_WARTOSC_BAZOWA);
-                wskaznikPOKL.WartoscDocelowa = ParseDecimalWithValidation(row.Index, row.Cells[KOLUMNA_WARTOSC_DOCELOWA].Value.ToString(), KOLUMNA_WARTOSC_DOCELOWA);
+                wskaznikPOKL.WartoscBazowa = ParseDecimalWithValidation(row.Index, Convert.ToString(row.Cells[KOLUMNA_WARTOSC_BAZOWA].Value), KOLUMNA_WARTOSC_BAZOWA);
+                wskaznikPOKL.WartoscDocelowa = ParseDecimalWithValidation(row.Index, Convert.ToString(row.Cells[KOLUMNA_WARTOSC_DOCELOWA].Value), KOLUMNA_WARTOSC_DOCELOWA);
 
                 wskaznikPOKL.Visible = true;
 
@@ -183,7 +183,7 @@ namespace GWOP2Excel
                 newPostepRow.Kod = row.Cells[KOLUMNA_KOD_WSKAZNIKA].Value.ToString();
                 newPostepRow.JednostkaMiary = wskaznikPOKLDic["jednostka"].ToString();
                 newPostepRow.Nazwa = wskaznikPOKLDic["name"].ToString();
-                newPostepRow.WartoscOsiagnieta = ParseDecimalWithValidation(row.Index, row.Cells[KOLUMNA_WARTOSC_OSIAGNIETA].Value.ToString(), KOLUMNA_WARTOSC_OSIAGNIETA);
+                newPostepRow.WartoscOsiagnieta = ParseDecimalWithValidation(row.Index, Convert.ToString(row.Cells[KOLUMNA_WARTOSC_OSIAGNIETA].Value), KOLUMNA_WARTOSC_OSIAGNIETA);
 
                 m_wskaznikiToAdd.Add(newPostepRow);
             }           
