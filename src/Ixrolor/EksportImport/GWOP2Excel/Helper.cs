@@ -732,7 +732,7 @@ namespace GWOP2Excel
                                 wiersz++;
                             }
                             lp++;
-                            if (pozycja.DataZaplaty.Count <= 1)
+                            if (pozycja.DataZaplaty.Count < 1)
                                 wiersz++;
                         }
                     }
@@ -1047,7 +1047,7 @@ namespace GWOP2Excel
                     errList.AddError(row.Index, KOLUMNA_NUMER_INNY - 1, "Brak wartości.");
                 }
 
-                if (row.Cells[KOLUMNA_NAZWA_TOWARU]
+                if (row.Cells[KOLUMNA_NAZWA_TOWARU - 1].Value
                      != null) {
                     nazwaTmp = Convert.ToString(row.Cells[KOLUMNA_NAZWA_TOWARU - 1].Value);
                     if (nazwaTmp.Length > 500) {
@@ -1156,192 +1156,193 @@ namespace GWOP2Excel
             connBuilder["Extended Properties"] = "Excel 8.0";
             String connString = connBuilder.ConnectionString;
 
-            con = new OleDbConnection(connString);
-            con.Open();
-            dt = con.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null);
+            using (con = new OleDbConnection(connString)) {
+                con.Open();
+                dt = con.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, null);
 
-            if (dt != null) {
+                if (dt != null) {
 
-                var tblName = dt.Rows[0]["TABLE_NAME"].ToString();
-                var query = String.Format("select 0, * from [{0}]", tblName);
+                    var tblName = dt.Rows[0]["TABLE_NAME"].ToString();
+                    var query = String.Format("select 0, * from [{0}]", tblName);
 
-                var cmd = new OleDbCommand(query, con);
-                var daExcel = new OleDbDataAdapter(cmd);
-                dt = new DataTable();
-                daExcel.Fill(dt);
+                    var cmd = new OleDbCommand(query, con);
+                    var daExcel = new OleDbDataAdapter(cmd);
+                    dt = new DataTable();
+                    daExcel.Fill(dt);
 
-                int row = StartIndex;
-                int zadanieIndex = -1;
+                    int row = StartIndex;
+                    int zadanieIndex = -1;
 
-                CZestawienieDokumentowPozycja biezaceZadanie = null;
+                    CZestawienieDokumentowPozycja biezaceZadanie = null;
 
-                RowsCount = dt.Rows.Count;
-                for (int i = StartIndex - 1; i < pageSize + StartIndex; i++) {
+                    RowsCount = dt.Rows.Count;
+                    for (int i = StartIndex - 1; i < pageSize + StartIndex; i++) {
 
-                    if (i >= dt.Rows.Count)
-                        break;
+                        if (i >= dt.Rows.Count)
+                            break;
 
-                    var row1 = dt.Rows[i];
-                    bool noCountAdd = true;
+                        var row1 = dt.Rows[i];
+                        bool noCountAdd = true;
 
-                    string zadanieTmp = Convert.ToString(row1[KOLUMNA_ZADANIE]);
-                    if (first && zadanieTmp == "") {
-                        zadanieTmp = nazwaZadania;
-                        first = false;
-                        noCountAdd = false;
-                    }
-                    if (zadanieTmp != "") {
-                        biezaceZadanie = cWniosek.DajWierszZadanieZestawienieDokumentow(zadanieTmp);
-                        nazwaZadania = zadanieTmp;
-                        zadanieIndex = row;
-                        if (noCountAdd) {
-                            pageSize++;
-                            noCountAdd = true;
+                        string zadanieTmp = Convert.ToString(row1[KOLUMNA_ZADANIE]);
+                        if (first && zadanieTmp == "") {
+                            zadanieTmp = nazwaZadania;
+                            first = false;
+                            noCountAdd = false;
                         }
-                    }
-                    else {
-
-                        if (biezaceZadanie == null) {
-                            errors.AddError(row, KOLUMNA_ZADANIE, "");
-                            pageSize++;
+                        if (zadanieTmp != "") {
+                            biezaceZadanie = cWniosek.DajWierszZadanieZestawienieDokumentow(zadanieTmp);
+                            nazwaZadania = zadanieTmp;
+                            zadanieIndex = row;
+                            if (noCountAdd) {
+                                pageSize++;
+                                noCountAdd = true;
+                            }
                         }
                         else {
 
-                            string numerDoTmp = "";
-                            if (row1[KOLUMNA_NUMER_DOKUMENTU] != System.DBNull.Value)
-                                numerDoTmp = Convert.ToString(row1[KOLUMNA_NUMER_DOKUMENTU]);
-
-                            if (numerDoTmp != "") {
-
-                                CZestawienieDokumentowPozycja pozycja = null;
-                                if (biezaceZadanie.FLAGA_ZADANIE)
-                                    pozycja = cWniosek.DodajDokumentDoZestawienia(biezaceZadanie);
-
-                                if (biezaceZadanie.FLAGA_KOSZTY_POSREDNIE_NAGLOWEK)
-                                    pozycja = cWniosek.DodajDokumentDoKosztowPosrednich(biezaceZadanie);
-
-                                pozycja.NUMER_DOKUMENTU = numerDoTmp;
-
-                                /*inny Numer dokumentu*/
-                                if (row1[KOLUMNA_NUMER_INNY] != System.DBNull.Value) {
-                                    string numerInnyTmp = Convert.ToString(row1[KOLUMNA_NUMER_INNY]);
-                                    pozycja.NUMER_INNY = numerInnyTmp;
-                                }
-
-                                if (row1[KOLUMNA_NAZWA_TOWARU] != System.DBNull.Value) {
-                                    string nazwaTmp = Convert.ToString(row1[KOLUMNA_NAZWA_TOWARU]);
-                                    pozycja.NAZWA_TOWARU = nazwaTmp;
-                                }
-                                /*wartosc brutto PLN*/
-                                try {
-                                    if (row1[KOLUMNA_BRUTTO] != System.DBNull.Value) {
-                                        decimal kwotaBruttoTmp = Convert.ToDecimal(row1[KOLUMNA_BRUTTO]);
-                                        pozycja.KWOTA_BRUTTO = kwotaBruttoTmp;
-                                    }
-                                    else {
-                                        errors.AddWarning(row, KOLUMNA_BRUTTO, "");
-                                    }
-                                }
-                                catch (Exception e) {
-                                    errors.AddError(row, KOLUMNA_BRUTTO, e.Message);
-                                }
-                                /*wartosc netto PLN*/
-                                try {
-                                    if (row1[KOLUMNA_NETTO] != System.DBNull.Value) {
-                                        decimal kwotaNettoTmp = Convert.ToDecimal(row1[KOLUMNA_NETTO]);
-                                        pozycja.KWOTA_NETTO = kwotaNettoTmp;
-                                    }
-                                    else {
-                                        errors.AddWarning(row, KOLUMNA_NETTO, "");
-                                    }
-                                }
-                                catch (Exception e) {
-                                    errors.AddError(row, KOLUMNA_NETTO, e.Message);
-                                }
-                                /*wartosc wydatkow kwalifikowalnych*/
-                                try {
-                                    if (row1[KOLUMNA_WYD_KWAL] != System.DBNull.Value) {
-                                        decimal kwotaWydKwalTmp = Convert.ToDecimal(row1[KOLUMNA_WYD_KWAL]);
-                                        pozycja.KWOTA_KWAL = kwotaWydKwalTmp;
-                                    }
-                                    else {
-                                        errors.AddWarning(row, KOLUMNA_NETTO, "");
-                                    }
-                                }
-                                catch (Exception e) {
-                                    errors.AddError(row, KOLUMNA_WYD_KWAL, e.Message);
-                                }
-
-                                /*wartosc VAT*/
-                                try {
-                                    if (row1[KOLUMNA_VAT] != System.DBNull.Value) {
-                                        decimal kwotaVAT = Convert.ToDecimal(row1[KOLUMNA_VAT]);
-                                        pozycja.KWOTA_VAT = kwotaVAT;
-                                    }
-                                    else {
-                                        errors.AddWarning(row, KOLUMNA_VAT, "");
-                                    }
-                                }
-                                catch (Exception e) {
-                                    errors.AddError(row, KOLUMNA_VAT, e.Message);
-                                }
-
-                                if (row1[KOLUMNA_ZRODLA] != System.DBNull.Value) {
-                                    string zrodloTmp = Convert.ToString(row1[KOLUMNA_ZRODLA]);
-                                    if (globalOMDictionariesCSlownik.ELEM(zrodloTmp, false) == null)
-                                        errors.AddError(row, KOLUMNA_ZRODLA, "");
-                                    else
-                                        pozycja.ZRODLA_FINANSOWANIA = zrodloTmp;
-                                }
-                                /*data wystawienia dokumentu*/
-                                try {
-                                    if (row1[KOLUMNA_DATA_WYSTAWIENIA] != System.DBNull.Value) {
-                                        String dataWTmp = Convert.ToString(row1[KOLUMNA_DATA_WYSTAWIENIA]);
-                                        pozycja.DOKUMENT_DATA_WYSTAWIENIA = GWOPConversion.CConvert.StringToDate(dataWTmp);
-                                    }
-                                }
-                                catch (Exception e) {
-                                    errors.AddError(row, KOLUMNA_DATA_WYSTAWIENIA, e.Message);
-                                }
-                                /*data zaplaty*/
-                                try {
-                                    if (row1[KOLUMNA_DATA_ZAPLATY] != System.DBNull.Value) {
-                                        string dataZTmp = Convert.ToString(row1[KOLUMNA_DATA_ZAPLATY]);
-                                        pozycja.DATA_ZAPLATY_TEKST_2_XLS = dataZTmp;
-                                    }
-                                }
-                                catch (Exception e) {
-                                    errors.AddError(row, KOLUMNA_DATA_ZAPLATY, e.Message);
-                                }
-
-
-
-                                if (row1[KOLUMNA_CROSS].ToString() != "N" && row1[KOLUMNA_CROSS].ToString() != "T") {
-                                    errors.AddError(row, KOLUMNA_CROSS, "Nieprawidłowa wartość");
-                                }
-                                else if (row1[KOLUMNA_CROSS] != System.DBNull.Value) {
-                                    string CC = Convert.ToString(row1[KOLUMNA_CROSS]);
-                                    pozycja.CROSS_FINANCING_2_XLS = CC;
-                                }
+                            if (biezaceZadanie == null) {
+                                errors.AddError(row, KOLUMNA_ZADANIE, "");
+                                pageSize++;
                             }
                             else {
-                                pageSize++;
-                                bool isEmpty = false;
-                                foreach (var item in row1.ItemArray) {
-                                    if (item.ToString()!="" && item.ToString()!="0") {
-                                        isEmpty = true;
-                                        break;
+
+                                string numerDoTmp = "";
+                                if (row1[KOLUMNA_NUMER_DOKUMENTU] != System.DBNull.Value)
+                                    numerDoTmp = Convert.ToString(row1[KOLUMNA_NUMER_DOKUMENTU]);
+
+                                if (numerDoTmp != "") {
+
+                                    CZestawienieDokumentowPozycja pozycja = null;
+                                    if (biezaceZadanie.FLAGA_ZADANIE)
+                                        pozycja = cWniosek.DodajDokumentDoZestawienia(biezaceZadanie);
+
+                                    if (biezaceZadanie.FLAGA_KOSZTY_POSREDNIE_NAGLOWEK)
+                                        pozycja = cWniosek.DodajDokumentDoKosztowPosrednich(biezaceZadanie);
+
+                                    pozycja.NUMER_DOKUMENTU = numerDoTmp;
+
+                                    /*inny Numer dokumentu*/
+                                    if (row1[KOLUMNA_NUMER_INNY] != System.DBNull.Value) {
+                                        string numerInnyTmp = Convert.ToString(row1[KOLUMNA_NUMER_INNY]);
+                                        pozycja.NUMER_INNY = numerInnyTmp;
+                                    }
+
+                                    if (row1[KOLUMNA_NAZWA_TOWARU] != System.DBNull.Value) {
+                                        string nazwaTmp = Convert.ToString(row1[KOLUMNA_NAZWA_TOWARU]);
+                                        pozycja.NAZWA_TOWARU = nazwaTmp;
+                                    }
+                                    /*wartosc brutto PLN*/
+                                    try {
+                                        if (row1[KOLUMNA_BRUTTO] != System.DBNull.Value) {
+                                            decimal kwotaBruttoTmp = Convert.ToDecimal(row1[KOLUMNA_BRUTTO]);
+                                            pozycja.KWOTA_BRUTTO = kwotaBruttoTmp;
+                                        }
+                                        else {
+                                            errors.AddWarning(row, KOLUMNA_BRUTTO, "");
+                                        }
+                                    }
+                                    catch (Exception e) {
+                                        errors.AddError(row, KOLUMNA_BRUTTO, e.Message);
+                                    }
+                                    /*wartosc netto PLN*/
+                                    try {
+                                        if (row1[KOLUMNA_NETTO] != System.DBNull.Value) {
+                                            decimal kwotaNettoTmp = Convert.ToDecimal(row1[KOLUMNA_NETTO]);
+                                            pozycja.KWOTA_NETTO = kwotaNettoTmp;
+                                        }
+                                        else {
+                                            errors.AddWarning(row, KOLUMNA_NETTO, "");
+                                        }
+                                    }
+                                    catch (Exception e) {
+                                        errors.AddError(row, KOLUMNA_NETTO, e.Message);
+                                    }
+                                    /*wartosc wydatkow kwalifikowalnych*/
+                                    try {
+                                        if (row1[KOLUMNA_WYD_KWAL] != System.DBNull.Value) {
+                                            decimal kwotaWydKwalTmp = Convert.ToDecimal(row1[KOLUMNA_WYD_KWAL]);
+                                            pozycja.KWOTA_KWAL = kwotaWydKwalTmp;
+                                        }
+                                        else {
+                                            errors.AddWarning(row, KOLUMNA_WYD_KWAL, "");
+                                        }
+                                    }
+                                    catch (Exception e) {
+                                        errors.AddError(row, KOLUMNA_WYD_KWAL, e.Message);
+                                    }
+
+                                    /*wartosc VAT*/
+                                    try {
+                                        if (row1[KOLUMNA_VAT] != System.DBNull.Value) {
+                                            decimal kwotaVAT = Convert.ToDecimal(row1[KOLUMNA_VAT]);
+                                            pozycja.KWOTA_VAT = kwotaVAT;
+                                        }
+                                        else {
+                                            errors.AddWarning(row, KOLUMNA_VAT, "");
+                                        }
+                                    }
+                                    catch (Exception e) {
+                                        errors.AddError(row, KOLUMNA_VAT, e.Message);
+                                    }
+
+                                    if (row1[KOLUMNA_ZRODLA] != System.DBNull.Value) {
+                                        string zrodloTmp = Convert.ToString(row1[KOLUMNA_ZRODLA]);
+                                        if (globalOMDictionariesCSlownik.ELEM(zrodloTmp, false) == null)
+                                            errors.AddError(row, KOLUMNA_ZRODLA, "", true);
+                                        else
+                                            pozycja.ZRODLA_FINANSOWANIA = zrodloTmp;
+                                    }
+                                    /*data wystawienia dokumentu*/
+                                    try {
+                                        if (row1[KOLUMNA_DATA_WYSTAWIENIA] != System.DBNull.Value) {
+                                            String dataWTmp = Convert.ToString(row1[KOLUMNA_DATA_WYSTAWIENIA]);
+                                            pozycja.DOKUMENT_DATA_WYSTAWIENIA = GWOPConversion.CConvert.StringToDate(dataWTmp);
+                                        }
+                                    }
+                                    catch (Exception e) {
+                                        errors.AddError(row, KOLUMNA_DATA_WYSTAWIENIA, e.Message);
+                                    }
+                                    /*data zaplaty*/
+                                    try {
+                                        if (row1[KOLUMNA_DATA_ZAPLATY] != System.DBNull.Value) {
+                                            string dataZTmp = Convert.ToString(row1[KOLUMNA_DATA_ZAPLATY]);
+                                            pozycja.DATA_ZAPLATY_TEKST_2_XLS = dataZTmp;
+                                        }
+                                    }
+                                    catch (Exception e) {
+                                        errors.AddError(row, KOLUMNA_DATA_ZAPLATY, e.Message);
+                                    }
+
+
+
+                                    if (row1[KOLUMNA_CROSS].ToString() != "N" && row1[KOLUMNA_CROSS].ToString() != "T") {
+                                        errors.AddError(row, KOLUMNA_CROSS, "Nieprawidłowa wartość");
+                                    }
+                                    else if (row1[KOLUMNA_CROSS] != System.DBNull.Value) {
+                                        string CC = Convert.ToString(row1[KOLUMNA_CROSS]);
+                                        pozycja.CROSS_FINANCING_2_XLS = CC;
                                     }
                                 }
-                                if (zadanieIndex!=row) {
-                                    if (isEmpty) {
-                                        errors.AddError(row, KOLUMNA_NUMER_DOKUMENTU, "Brak wartości");
+                                else {
+                                    pageSize++;
+                                    bool isEmpty = false;
+                                    foreach (var item in row1.ItemArray) {
+                                        if (item.ToString()!="" && item.ToString()!="0") {
+                                            isEmpty = true;
+                                            break;
+                                        }
+                                    }
+                                    if (zadanieIndex!=row) {
+                                        if (isEmpty) {
+                                            errors.AddError(row, KOLUMNA_NUMER_DOKUMENTU, "Brak wartości");
+                                        }
                                     }
                                 }
                             }
                         }
+                        row++;
                     }
-                    row++;
                 }
             }
         }
@@ -1410,7 +1411,7 @@ namespace GWOP2Excel
             try {
                 return Parse<decimal>(Convert.ToString(row.Cells[colIndex++].Value));
             } catch (Exception) {
-                errors.errorList.Add(new ImportError(rowNumber, 0, "Niepoprawna wartość w TAB6" + tabNumber + ".",
+                errors.errorList.Add(new ImportError(rowNumber, 0, "Niepoprawna wartość w TAB" + tabNumber + ".",
                     "Wartość musi być liczbą dziesiętną.", colIndex.ToString()));
                 return null;
             }
@@ -1430,7 +1431,7 @@ namespace GWOP2Excel
             try {
                 return Parse<decimal>((values[colIndex] != null) ? values[colIndex++].Replace("\"", "") : "");
             } catch (Exception) {
-                errorContainer.errorList.Add(new ImportError(rowNumber, 0, "Niepoprawna wartość w TAB6" + tabNumber + ".",
+                errorContainer.errorList.Add(new ImportError(rowNumber, 0, "Niepoprawna wartość w TAB" + tabNumber + ".",
                     "Wartość musi być liczbą dziesiętną.", colIndex.ToString()));
                 return null;
             }
