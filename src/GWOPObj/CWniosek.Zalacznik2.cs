@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace GWOPObj
 {
@@ -202,14 +203,14 @@ namespace GWOPObj
         }
 
         /// <summary>
-        /// Widoczne wiersze tabeli 8: te z priorytetu i działania projektu
+        /// Widoczne wiersze tabeli 8: te z priorytetu i działania projektu oraz wiersze użytkownika
         /// </summary>
         public void Zalacznik2_8_UstawWidoczneWiersze()
         {
             m_Pozycje_Zal2_8_TylkoWidoczne.Clear();
             m_Pozycje_Zal2_8_TylkoWidoczne.AddRange(m_Pozycje_Zal2_8.FindAll(delegate(CZal2_8Pozycja p)
             {
-                return p.Priorytet == PRIORYTET && p.Dzialanie == DZIALANIE;
+                return (p.Priorytet == PRIORYTET && p.Dzialanie == DZIALANIE) || m_Pozycje_Zal2_8_Uzytkownika.Contains(p);
             }));
         }
 
@@ -258,24 +259,31 @@ namespace GWOPObj
                 KopiujZalacznik2(m_KopiaZalacznika2, this);
         }
 
+        /// <summary>
+        /// Kopiuje wiersze (nie tylko odwołania do nich, więc zmiany wierszy też są cofane) i wartości Załącznika 2;
+        /// wiersz z kilku list (np. widoczny) jest w każdej z nich tą samą kopią
+        /// </summary>
         private static void KopiujZalacznik2(CWniosek zrodlo, CWniosek cel)
         {
-            Kopiuj(zrodlo.m_Pozycje_Zal2_1b, cel.m_Pozycje_Zal2_1b);
-            Kopiuj(zrodlo.m_Pozycje_Zal2_2, cel.m_Pozycje_Zal2_2);
-            Kopiuj(zrodlo.m_Pozycje_Zal2_3, cel.m_Pozycje_Zal2_3);
-            Kopiuj(zrodlo.m_Pozycje_Zal2_4, cel.m_Pozycje_Zal2_4);
-            Kopiuj(zrodlo.m_Pozycje_Zal2_5, cel.m_Pozycje_Zal2_5);
-            Kopiuj(zrodlo.m_Pozycje_Zal2_6, cel.m_Pozycje_Zal2_6);
-            Kopiuj(zrodlo.m_Pozycje_Zal2_6_TylkoWidoczne, cel.m_Pozycje_Zal2_6_TylkoWidoczne);
-            Kopiuj(zrodlo.m_Pozycje_Zal2_6_Dodatkowe, cel.m_Pozycje_Zal2_6_Dodatkowe);
-            Kopiuj(zrodlo.m_Pozycje_Zal2_7, cel.m_Pozycje_Zal2_7);
-            Kopiuj(zrodlo.m_Pozycje_Zal2_8, cel.m_Pozycje_Zal2_8);
-            Kopiuj(zrodlo.m_Pozycje_Zal2_8_TylkoWidoczne, cel.m_Pozycje_Zal2_8_TylkoWidoczne);
-            Kopiuj(zrodlo.m_Pozycje_Zal2_8_Uzytkownika, cel.m_Pozycje_Zal2_8_Uzytkownika);
+            Dictionary<object, object> kopie = new Dictionary<object, object>();
+            Kopiuj(zrodlo.m_Pozycje_Zal2_1b, cel.m_Pozycje_Zal2_1b, kopie);
+            Kopiuj(zrodlo.m_Pozycje_Zal2_2, cel.m_Pozycje_Zal2_2, kopie);
+            Kopiuj(zrodlo.m_Pozycje_Zal2_3, cel.m_Pozycje_Zal2_3, kopie);
+            Kopiuj(zrodlo.m_Pozycje_Zal2_4, cel.m_Pozycje_Zal2_4, kopie);
+            Kopiuj(zrodlo.m_Pozycje_Zal2_5, cel.m_Pozycje_Zal2_5, kopie);
+            Kopiuj(zrodlo.m_Pozycje_Zal2_6, cel.m_Pozycje_Zal2_6, kopie);
+            Kopiuj(zrodlo.m_Pozycje_Zal2_6_TylkoWidoczne, cel.m_Pozycje_Zal2_6_TylkoWidoczne, kopie);
+            Kopiuj(zrodlo.m_Pozycje_Zal2_6_Dodatkowe, cel.m_Pozycje_Zal2_6_Dodatkowe, kopie);
+            Kopiuj(zrodlo.m_Pozycje_Zal2_7, cel.m_Pozycje_Zal2_7, kopie);
+            Kopiuj(zrodlo.m_Pozycje_Zal2_8, cel.m_Pozycje_Zal2_8, kopie);
+            Kopiuj(zrodlo.m_Pozycje_Zal2_8_TylkoWidoczne, cel.m_Pozycje_Zal2_8_TylkoWidoczne, kopie);
+            Kopiuj(zrodlo.m_Pozycje_Zal2_8_Uzytkownika, cel.m_Pozycje_Zal2_8_Uzytkownika, kopie);
             cel.Zal2_Dostepne_7 = zrodlo.Zal2_Dostepne_7;
             cel.Zal2_8_NieDotyczy = zrodlo.Zal2_8_NieDotyczy;
             cel.Zal2_1b_Kontynuuja_K = zrodlo.Zal2_1b_Kontynuuja_K;
             cel.Zal2_1b_Kontynuuja_M = zrodlo.Zal2_1b_Kontynuuja_M;
+            cel.Zal2_1a_Kontynuuja_K = zrodlo.Zal2_1a_Kontynuuja_K;
+            cel.Zal2_1a_Kontynuuja_M = zrodlo.Zal2_1a_Kontynuuja_M;
             cel.Zal2_1b_Komentarz = zrodlo.Zal2_1b_Komentarz;
             cel.Zal2_2_Komentarz = zrodlo.Zal2_2_Komentarz;
             cel.Zal2_3_Komentarz = zrodlo.Zal2_3_Komentarz;
@@ -286,10 +294,29 @@ namespace GWOPObj
             cel.Zal2_8_Komentarz = zrodlo.Zal2_8_Komentarz;
         }
 
-        private static void Kopiuj<T>(List<T> zrodlo, List<T> cel)
+        private static void Kopiuj<T>(List<T> zrodlo, List<T> cel, Dictionary<object, object> kopie)
         {
             cel.Clear();
-            cel.AddRange(zrodlo);
+            foreach (T pozycja in zrodlo)
+            {
+                object kopia;
+                if (!kopie.TryGetValue(pozycja, out kopia))
+                    kopie[pozycja] = kopia = KopiaObiektu(pozycja);
+                cel.Add((T)kopia);
+            }
+        }
+
+        /// <summary>Kopia obiektu z kopiami jego wartości (np. Row tabeli 7); wniosek-rodzic pozostaje ten sam</summary>
+        private static object KopiaObiektu(object obiekt)
+        {
+            object kopia = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(obiekt, null);
+            foreach (FieldInfo pole in obiekt.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                object wartosc = pole.GetValue(obiekt);
+                if (wartosc != null && pole.FieldType.IsClass && pole.FieldType != typeof(string) && pole.FieldType != typeof(CWniosek))
+                    pole.SetValue(kopia, KopiaObiektu(wartosc));
+            }
+            return kopia;
         }
     }
 }
