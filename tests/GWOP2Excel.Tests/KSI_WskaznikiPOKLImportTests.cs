@@ -71,6 +71,19 @@ namespace GWOP2Excel.Tests
             Assert.Equal("WNP-POKL.06.02.00-10-001/12", wniosek.Wskazniki_POKLPostepRzeczowy[4].NumerWnioskuPart1);
         }
 
+        [Fact]
+        public void EmptyValueCellsAreImportedAsNoValue()
+        {
+            object[][] wiersze = Wiersze();
+            wiersze[5][4] = wiersze[5][5] = wiersze[5][6] = null;
+            CWniosek wniosek = Wniosek();
+
+            new KSI_WskaznikiPOKLImport(Pliki.Arkusz(wiersze), wniosek, SlownikPOKL()).ImportHistoriiWskaznikiPOKL();
+
+            CWskaznikPOKL wskaznik = wniosek.Wskazniki_POKL[0];
+            Assert.Equal(new decimal?[] { null, null, null }, new[] { wskaznik.WartoscBazowa, wskaznik.WartoscDocelowa, wniosek.Wskazniki_POKLPostepRzeczowy[1].WartoscOsiagnieta });
+        }
+
         [Theory]
         [InlineData(2, 0, "Numer umowy/decyzji:UDA-POKL.07.01.00-10-002/12", "Numer umowy/decyzji w importowanym pliku, nie zgadza się z numerem bieżacego wniosku.")]
         [InlineData(5, 6, 40.125, "Liczba w wierszu 5 i komórce 6, posiada więcej niż 2 znaki po przecinku.")]

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Threading.Tasks;
 using GWOPObj;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
@@ -153,7 +155,9 @@ namespace GWOP2Excel.Tests
         {
             HSSFWorkbook skoroszyt = Pliki.Otworz(Eksport(Wypelniony()));
             ICell komorka = skoroszyt.GetSheetAt(arkusz).GetRow(wiersz).GetCell(kolumna);
-            if (wartosc is string)
+            if (wartosc == null)
+                komorka.SetBlank();
+            else if (wartosc is string)
                 komorka.SetCellValue((string)wartosc);
             else
                 komorka.SetCellValue((double)wartosc);
@@ -179,6 +183,49 @@ namespace GWOP2Excel.Tests
             ImportErrorContainer wynik = Helper.ImportAttachement2(Zmieniony(6, 24, 3, -3d), Przygotowany(), Pliki.Worker());
 
             Assert.Contains(wynik.errorList, e => e.Message == "Niepoprawna wartość w TAB7." && e.Advice == "Wartość musi być większa bądź równa 0.");
+        }
+
+        [Fact]
+        public void Tab7UserRowsEndAlsoWhereTheKomentarzLabelIsGone()
+        {
+            CWniosek nowy = Przygotowany();
+            Task<ImportErrorContainer> import = Task.Run(() => Helper.ImportAttachement2(Zmieniony(6, 275, 0, null), nowy, Pliki.Worker()));
+
+            Assert.True(import.Wait(TimeSpan.FromSeconds(60)), "import tabeli 7 się nie kończy");
+            Assert.Empty(import.Result.errorList);
+            Assert.Equal("Liczba doradztw", Assert.Single(nowy.Pozycje_Zal2_6_Dodatkowe).Nazwa);
+        }
+
+        [Fact]
+        public void RecoveringFromTheCopyUndoesEditsOfRowsAndCountsEveryTime()
+        {
+            CWniosek wniosek = Wypelniony();
+            wniosek.Zal2_1a_Kontynuuja_K = 1;
+            string przed = Liczby(wniosek);
+            wniosek.CreateAttachement2Copy();
+
+            for (int raz = 0; raz < 2; raz++)
+            {
+                wniosek.Pozycje_Zal2_1b[0].Rozpoczely_K = 99;
+                Liczba(wniosek.Pozycje_Zal2_6_TylkoWidoczne[0].Row.MrMp.Mr.K, 7);
+                wniosek.Zal2_1a_Kontynuuja_K = 5;
+                wniosek.RecoverAttachement2FromCopy();
+
+                Assert.Equal(przed, Liczby(wniosek));
+                Assert.Equal(1u, wniosek.Zal2_1a_Kontynuuja_K);
+                Assert.Contains(wniosek.Pozycje_Zal2_6_TylkoWidoczne[0], wniosek.Pozycje_Zal2_6);
+            }
+        }
+
+        [Fact]
+        public void Tab8UserRowsStayVisibleWhenTheVisibleRowsAreSetAgain()
+        {
+            CWniosek wniosek = Przygotowany();
+            CZal2_8Pozycja uzytkownika = wniosek.Zal2_8_Uzytkownika_Dodaj();
+
+            wniosek.Zalacznik2_8_UstawWidoczneWiersze();
+
+            Assert.Contains(uzytkownika, wniosek.Pozycje_Zal2_8_TylkoWidoczne);
         }
 
         [Fact]

@@ -104,6 +104,19 @@ namespace GWOP2Excel.Tests
         }
 
         [Fact]
+        public void ColumnsCountedFromOneAndTheCrossFinancingColumnAreNamed()
+        {
+            ImportErrorContainer bledy = new ImportErrorContainer();
+
+            bledy.AddError(2, (int)Zalacznik1Kolumna.KwotaBrutto + 1, "Nieprawidłowa wartość", true);
+            bledy.AddWarning(2, (int)Zalacznik1Kolumna.CrossFinancing, string.Empty);
+
+            Assert.Equal(new object[] { Zalacznik1Kolumna.KwotaBrutto, "Kwota brutto dokumentu", bledy.getError((int)Zalacznik1Kolumna.KwotaBrutto) },
+                new object[] { bledy.errorList[0].Column, bledy.errorList[0].ColumnName, bledy.errorList[0].Advice });
+            Assert.Equal("Cross-financing", Assert.Single(bledy.warningList).ColumnName);
+        }
+
+        [Fact]
         public void ImportWarnsOfAnEmptyAmountAndKeepsTheDocument()
         {
             object[][] wiersze = Wiersze();
@@ -208,10 +221,10 @@ namespace GWOP2Excel.Tests
             Assert.Equal("2012-04-20", Pliki.Wartosc(arkusz, 7, 4));
             Assert.Equal(new object[] { 2d, "FV/3/2012", "2012-05-12", 250.5 }, new[] { 0, 1, 4, 10 }.Select(k => Pliki.Wartosc(arkusz, 8, k)));
             Assert.Equal(new object[] { "suma ogółem w PLN", 1530.45, 1300.37, 1250.87, 230.08 },
-                new[] { 0, 8, 9, 10, 11 }.Select(k => Pliki.Wartosc(arkusz, 10, k)));
-            Assert.Null(Pliki.Wartosc(arkusz, 10, 7));
+                new[] { 0, 8, 9, 10, 11 }.Select(k => Pliki.Wartosc(arkusz, 9, k)));
+            Assert.Null(Pliki.Wartosc(arkusz, 9, 7));
 
-            ICellStyle suma = arkusz.GetRow(10).GetCell(9).CellStyle;
+            ICellStyle suma = arkusz.GetRow(9).GetCell(9).CellStyle;
             Assert.Equal(FillPattern.SolidForeground, suma.FillPattern);
             Assert.Equal(new byte[] { 192, 192, 192 }, ((NPOI.HSSF.Util.HSSFColor)suma.FillForegroundColorColor).GetTriplet());
             Assert.Equal(BorderStyle.Thick, suma.BorderTop);
@@ -221,8 +234,8 @@ namespace GWOP2Excel.Tests
             Assert.Equal(FillPattern.SolidForeground, arkusz.GetRow(6).GetCell(1).CellStyle.FillPattern);
             Assert.Equal(BorderStyle.Medium, arkusz.GetRow(4).GetCell(5).CellStyle.BorderBottom);
             CellRangeAddress scalone = arkusz.GetMergedRegion(0);
-            Assert.Equal(new[] { 10, 10, 0, 7 }, new[] { scalone.FirstRow, scalone.LastRow, scalone.FirstColumn, scalone.LastColumn });
-            Assert.Equal(HorizontalAlignment.Right, arkusz.GetRow(10).GetCell(0).CellStyle.Alignment);
+            Assert.Equal(new[] { 9, 9, 0, 7 }, new[] { scalone.FirstRow, scalone.LastRow, scalone.FirstColumn, scalone.LastColumn });
+            Assert.Equal(HorizontalAlignment.Right, arkusz.GetRow(9).GetCell(0).CellStyle.Alignment);
         }
     }
 }
