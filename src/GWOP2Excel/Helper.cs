@@ -319,13 +319,13 @@ namespace GWOP2Excel
                 }
 
                 wiersz_TAB8 += 3; //3 puste wiersze dla wskaznikow uzytkownika
-                int wiersz_zimny = wiersz_TAB8;
+                int pierwszyWierszUzytkownika = wiersz_TAB8;
                 foreach (CZal2_8Pozycja pozycja in cWniosek.Pozycje_Zal2_8_Uzytkownika) {
                     ExportPozycjaUzytkownikaZal2TemplateTab8Excel(ref wiersz_TAB8, pozycja, ref excelWorksheet);
                     wiersz_TAB8++;
                 }
                 if (cWniosek.Pozycje_Zal2_8_Uzytkownika.Count > 0) {
-                    FormatujZal2Tab8 (ref excelWorksheet, wiersz_zimny, wiersz_TAB8 - 1);
+                    FormatujZal2Tab8 (ref excelWorksheet, pierwszyWierszUzytkownika, wiersz_TAB8 - 1);
                 }
                 if (ostatniWierszSpo != -1)
                     excelWorksheet.Rows[ostatniWierszSpo].Cells[2].Value = cWniosek.Zal2_8_Komentarz;
@@ -766,12 +766,12 @@ namespace GWOP2Excel
         private static void FormatujStopkeZal2Tab7(ref Worksheet worksheet, int startRow, int endRow)
         {
             WorksheetRegion regionLinesOnFrame = new WorksheetRegion(worksheet, startRow, 0, endRow, 9);
-            int dataIndex = endRow - 7, komentarzIndex = endRow - 1, Index0 = endRow;
+            int komentarzIndex = endRow - 7, dataIndex = endRow - 1, podpisIndex = endRow;
             int noBordersIndex1 = endRow - 6, noBordersIndex2 = endRow - 5, noBordersIndex3 = endRow - 4, noBordersIndex4 = endRow - 3, noBordersIndex5 = endRow - 2;
 
             foreach (WorksheetCell wCell in regionLinesOnFrame) {
-                if (wCell.RowIndex != dataIndex - 1 
-                    && wCell.RowIndex != dataIndex + 1 
+                if (wCell.RowIndex != komentarzIndex - 1 
+                    && wCell.RowIndex != komentarzIndex + 1 
                     && wCell.RowIndex != noBordersIndex1 
                     && wCell.RowIndex != noBordersIndex2 
                     && wCell.RowIndex != noBordersIndex3 
@@ -788,12 +788,12 @@ namespace GWOP2Excel
                 }                
             }
 
-            worksheet.Rows[dataIndex].Cells[0].CellFormat.Font.Bold = ExcelDefaultableBoolean.True;
             worksheet.Rows[komentarzIndex].Cells[0].CellFormat.Font.Bold = ExcelDefaultableBoolean.True;
-            worksheet.Rows[Index0].Cells[0].CellFormat.Font.Bold = ExcelDefaultableBoolean.True;
+            worksheet.Rows[dataIndex].Cells[0].CellFormat.Font.Bold = ExcelDefaultableBoolean.True;
+            worksheet.Rows[podpisIndex].Cells[0].CellFormat.Font.Bold = ExcelDefaultableBoolean.True;
 
-            worksheet.MergedCellsRegions.Add(dataIndex, 0, dataIndex, 1);
-            worksheet.MergedCellsRegions.Add(dataIndex, 2, dataIndex, 9);
+            worksheet.MergedCellsRegions.Add(komentarzIndex, 0, komentarzIndex, 1);
+            worksheet.MergedCellsRegions.Add(komentarzIndex, 2, komentarzIndex, 9);
             worksheet.MergedCellsRegions.Add(noBordersIndex1, 0, noBordersIndex1, 9);
             worksheet.Rows[noBordersIndex1].Cells[0].CellFormat.Alignment = HorizontalCellAlignment.Left;
 
@@ -806,11 +806,11 @@ namespace GWOP2Excel
             worksheet.MergedCellsRegions.Add(noBordersIndex4, 0, noBordersIndex4, 9);
             worksheet.Rows[noBordersIndex4].Cells[0].CellFormat.Alignment = HorizontalCellAlignment.Left;
 
-            worksheet.MergedCellsRegions.Add(komentarzIndex, 0, komentarzIndex, 1);
-            worksheet.MergedCellsRegions.Add(komentarzIndex, 2, komentarzIndex, 9);
+            worksheet.MergedCellsRegions.Add(dataIndex, 0, dataIndex, 1);
+            worksheet.MergedCellsRegions.Add(dataIndex, 2, dataIndex, 9);
 
-            worksheet.MergedCellsRegions.Add(Index0, 0, Index0, 1);
-            worksheet.MergedCellsRegions.Add(Index0, 2, Index0, 9);
+            worksheet.MergedCellsRegions.Add(podpisIndex, 0, podpisIndex, 1);
+            worksheet.MergedCellsRegions.Add(podpisIndex, 2, podpisIndex, 9);
         }
 
         private static void FormatujZal2Tab8(ref Worksheet worksheet, int startRow, int endRow)
@@ -999,7 +999,7 @@ namespace GWOP2Excel
         public static void ImportSingleRow(ref CWniosek cWniosek,
             WorksheetRow row,
             ref CZestawienieDokumentowPozycja biezaceZadanie,
-            ref ImportErrorContainer errList, int zadanieIndex, CSlownik globalOMDictionariesCSlownik, int IDX) {
+            ref ImportErrorContainer errList, int zadanieIndex, CSlownik zrodlaFinansowaniaDict, int colMove) {
                 string zadanieTmp = Convert.ToString(row.Cells[KOLUMNA_ZADANIE - 1].Value);
 
                 if (!String.IsNullOrEmpty(zadanieTmp)) {
@@ -1059,8 +1059,8 @@ namespace GWOP2Excel
                 }
 
 
-                if (row.Cells[KOLUMNA_BRUTTO + IDX - 1].Value != null) {
-                    string cell = row.Cells[KOLUMNA_BRUTTO + IDX - 1].Value.ToString();
+                if (row.Cells[KOLUMNA_BRUTTO + colMove - 1].Value != null) {
+                    string cell = row.Cells[KOLUMNA_BRUTTO + colMove - 1].Value.ToString();
                     decimal tmp = 0;
                     if (Decimal.TryParse(cell, out tmp)) {
                         if (Utils.CzyDwaZnakiPoPrzecinku(cell))
@@ -1075,9 +1075,9 @@ namespace GWOP2Excel
                     errList.AddWarning(row.Index, KOLUMNA_BRUTTO - 1, string.Empty);
                 }
 
-                if (row.Cells[KOLUMNA_NETTO + IDX - 1].Value
+                if (row.Cells[KOLUMNA_NETTO + colMove - 1].Value
                     != null) {
-                    string cell = row.Cells[KOLUMNA_NETTO + IDX - 1].Value.ToString();
+                    string cell = row.Cells[KOLUMNA_NETTO + colMove - 1].Value.ToString();
                     if (Utils.CzyDwaZnakiPoPrzecinku(cell))
                         kwotaNettoTmp = Convert.ToDecimal(cell);
                     else
@@ -1086,9 +1086,9 @@ namespace GWOP2Excel
                 else {
                     errList.AddWarning(row.Index, KOLUMNA_NETTO - 1, "");
                 }
-                if (row.Cells[KOLUMNA_WYD_KWAL + IDX - 1].Value
+                if (row.Cells[KOLUMNA_WYD_KWAL + colMove - 1].Value
                     != null) {
-                    string cell = row.Cells[KOLUMNA_WYD_KWAL + IDX - 1].Value.ToString();
+                    string cell = row.Cells[KOLUMNA_WYD_KWAL + colMove - 1].Value.ToString();
                     if (Utils.CzyDwaZnakiPoPrzecinku(cell))
                         kwotaWydKwalTmp = Convert.ToDecimal(cell);
                     else
@@ -1097,9 +1097,9 @@ namespace GWOP2Excel
                 else {
                     errList.AddWarning(row.Index, KOLUMNA_WYD_KWAL - 1, "");
                 }
-                if (row.Cells[KOLUMNA_VAT + IDX - 1].Value
+                if (row.Cells[KOLUMNA_VAT + colMove - 1].Value
                     != null) {
-                    string cell = row.Cells[KOLUMNA_VAT + IDX - 1].Value.ToString();
+                    string cell = row.Cells[KOLUMNA_VAT + colMove - 1].Value.ToString();
                     if (Utils.CzyDwaZnakiPoPrzecinku(cell))
                         kwotaVAT = Convert.ToDecimal(cell);
                     else
@@ -1109,9 +1109,9 @@ namespace GWOP2Excel
                     errList.AddWarning(row.Index, KOLUMNA_VAT - 1, "");
                 }
 
-                if (row.Cells[KOLUMNA_ZRODLA + IDX - 1].Value != null) {
-                    zrodloTmp = Convert.ToString(row.Cells[KOLUMNA_ZRODLA + IDX - 1].Value);
-                    if (globalOMDictionariesCSlownik.ELEM(zrodloTmp, false) == null) {
+                if (row.Cells[KOLUMNA_ZRODLA + colMove - 1].Value != null) {
+                    zrodloTmp = Convert.ToString(row.Cells[KOLUMNA_ZRODLA + colMove - 1].Value);
+                    if (zrodlaFinansowaniaDict.ELEM(zrodloTmp, false) == null) {
                         errList.AddError(row.Index, KOLUMNA_ZRODLA - 1, "");
                     }
                 }
@@ -1129,14 +1129,14 @@ namespace GWOP2Excel
         }
 
         public static ImportErrorContainer ImportZestawieniaDokumentow(string fileName,
-            CWniosek cWniosek, CSlownik globalOMDictionariesCSlownik, BackgroundWorker worker) {
-            var controller = new ImportController(fileName, ref cWniosek, globalOMDictionariesCSlownik);
+            CWniosek cWniosek, CSlownik zrodlaFinansowaniaDict, BackgroundWorker worker) {
+            var controller = new ImportController(fileName, ref cWniosek, zrodlaFinansowaniaDict);
             controller.Import(worker);
             return controller.Errors;
         }
 
         public static void ImportZestawieniaDokumentowStronicowanie(int StartIndex, ref int pageSize, string FileName,
-            ref int RowsCount, ref string nazwaZadania, CWniosek cWniosek, CSlownik globalOMDictionariesCSlownik) {
+            ref int RowsCount, ref string nazwaZadania, CWniosek cWniosek, CSlownik zrodlaFinansowaniaDict) {
             bool first = true;
             if (cWniosek.SprawdzCzyIsniejaPozycjeZestawieniaDokumentow()) {
                 DialogResult result = MessageBox.Show("Na zestawieniu dokumentów znajdują się już pozycje. Zostaną one nadpisane. Kontynuować?", "Import z Excela", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
@@ -1288,7 +1288,7 @@ namespace GWOP2Excel
 
                                     if (row1[KOLUMNA_ZRODLA] != System.DBNull.Value) {
                                         string zrodloTmp = Convert.ToString(row1[KOLUMNA_ZRODLA]);
-                                        if (globalOMDictionariesCSlownik.ELEM(zrodloTmp, false) == null)
+                                        if (zrodlaFinansowaniaDict.ELEM(zrodloTmp, false) == null)
                                             errors.AddError(row, KOLUMNA_ZRODLA, "", true);
                                         else
                                             pozycja.ZRODLA_FINANSOWANIA = zrodloTmp;

@@ -119,9 +119,9 @@ namespace GWOP2Excel
 
         private bool CheckPriorytetDzialanie(DataRow wskaznikPOKLDic)
         {
-            int numerDzialania = Convert.ToInt32(wskaznikPOKLDic["priorytet"]);
-            int typDzialania = Convert.ToInt32(wskaznikPOKLDic["dzialanie"]);
-            if(m_wniosek.PRIORYTET != numerDzialania || m_wniosek.DZIALANIE != typDzialania)
+            int priorytet = Convert.ToInt32(wskaznikPOKLDic["priorytet"]);
+            int dzialanie = Convert.ToInt32(wskaznikPOKLDic["dzialanie"]);
+            if(m_wniosek.PRIORYTET != priorytet || m_wniosek.DZIALANIE != dzialanie)
             {
                 return false;
             }

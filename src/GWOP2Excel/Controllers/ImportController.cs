@@ -42,11 +42,11 @@ namespace GWOP2Excel.Controllers
 
         #region importZalacznik1Methods
 
-        public ImportController(string fileName, ref GWOPObj.CWniosek cWniosek, OMDictionaries.CSlownik globalOMDictionariesCSlownik)
+        public ImportController(string fileName, ref GWOPObj.CWniosek cWniosek, OMDictionaries.CSlownik zrodlaFinansowaniaDict)
         {
             this.fileName = fileName;
             this.cWniosek = cWniosek;
-            this.zrodlaFinansowaniaDict = globalOMDictionariesCSlownik;
+            this.zrodlaFinansowaniaDict = zrodlaFinansowaniaDict;
             errors = new ImportErrorContainer();
         }
 
@@ -954,7 +954,7 @@ namespace GWOP2Excel.Controllers
 
         #endregion importZalacznik2Methods
 
-        #region importZalacznik2ile_methods
+        #region importZalacznik2Tab1To5Methods
 
         public void ImportTable1To5(BackgroundWorker backgroundWorker, Boolean onlyTab1To5)
         {
@@ -1096,12 +1096,12 @@ namespace GWOP2Excel.Controllers
         {
             colIndex = 2;
             wiersz = wiersz + 1;
-            int aaa = wiersz - 1;
-            pozycja.Mr_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 4, errors);
-            pozycja.Mr_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 4, errors);
+            int rowNumber = wiersz - 1;
+            pozycja.Mr_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 4, errors);
+            pozycja.Mr_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 4, errors);
             colIndex++;
-            pozycja.Mp_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 4, errors);
-            pozycja.Mp_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 4, errors);
+            pozycja.Mp_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 4, errors);
+            pozycja.Mp_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 4, errors);
             colIndex++;
 
             errors.ZaimportowanePozycje++;
@@ -1112,9 +1112,9 @@ namespace GWOP2Excel.Controllers
         {
             colIndex = 2;
             wiersz = wiersz + 1;
-            int aaa = wiersz - 1;
-            pozycja.Mr = Helper.SetTabIntValue(row, ref colIndex, aaa, 5, errors);
-            pozycja.Mp = Helper.SetTabIntValue(row, ref colIndex, aaa, 5, errors);
+            int rowNumber = wiersz - 1;
+            pozycja.Mr = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 5, errors);
+            pozycja.Mp = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 5, errors);
             errors.ZaimportowanePozycje++;
         }
 
@@ -1122,12 +1122,12 @@ namespace GWOP2Excel.Controllers
         {
             colIndex = 2;
             wiersz = wiersz + 1;
-            int aaa = wiersz - 1;
-            pozycja.Mr_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 3, errors);
-            pozycja.Mr_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 3, errors);
+            int rowNumber = wiersz - 1;
+            pozycja.Mr_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 3, errors);
+            pozycja.Mr_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 3, errors);
             colIndex++;
-            pozycja.Mp_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 3, errors);
-            pozycja.Mp_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 3, errors);
+            pozycja.Mp_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 3, errors);
+            pozycja.Mp_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 3, errors);
             colIndex++;
             errors.ZaimportowanePozycje++;
         }
@@ -1136,14 +1136,14 @@ namespace GWOP2Excel.Controllers
         {
             colIndex = 2;
             wiersz = wiersz + 1;
-            int aaa = wiersz - 1;
+            int rowNumber = wiersz - 1;
             if (pozycja.Status != GWOPObj.CWniosek.Zal2_Status.NotConcerning)
             {
-                pozycja.Mr_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 2, errors);
-                pozycja.Mr_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 2, errors);
+                pozycja.Mr_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 2, errors);
+                pozycja.Mr_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 2, errors);
                 colIndex++;
-                pozycja.Mp_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 2, errors);
-                pozycja.Mp_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 2, errors);
+                pozycja.Mp_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 2, errors);
+                pozycja.Mp_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 2, errors);
                 colIndex++;
                 errors.ZaimportowanePozycje++;
             }
@@ -1153,28 +1153,28 @@ namespace GWOP2Excel.Controllers
         {
             colIndex = 1;
             wiersz = wiersz + 1;
-            int aaa = wiersz - 1;
-            pozycja.Rozpoczely_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
-            pozycja.Rozpoczely_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
+            int rowNumber = wiersz - 1;
+            pozycja.Rozpoczely_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
+            pozycja.Rozpoczely_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
             colIndex++;
-            pozycja.Powrocily_PoZakonczeniu_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
-            pozycja.Powrocily_PoZakonczeniu_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
+            pozycja.Powrocily_PoZakonczeniu_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
+            pozycja.Powrocily_PoZakonczeniu_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
             colIndex++;
-            pozycja.Powrocily_PoPrzerwaniu_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
-            pozycja.Powrocily_PoPrzerwaniu_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
+            pozycja.Powrocily_PoPrzerwaniu_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
+            pozycja.Powrocily_PoPrzerwaniu_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
             colIndex++;
-            pozycja.Zakonczyly_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
-            pozycja.Zakonczyly_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
+            pozycja.Zakonczyly_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
+            pozycja.Zakonczyly_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
             colIndex++;
 
-            pozycja.Przerwaly_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
-            pozycja.Przerwaly_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
+            pozycja.Przerwaly_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
+            pozycja.Przerwaly_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
             colIndex++;
 
             if (pozycja.Okres == GWOPObj.CWniosek.Zal2_Okres._0)//tylko okres 0
             {
-                pozycja.PARENT.Zal2_1b_Kontynuuja_K = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
-                pozycja.PARENT.Zal2_1b_Kontynuuja_M = Helper.SetTabIntValue(row, ref colIndex, aaa, 1, errors);
+                pozycja.PARENT.Zal2_1b_Kontynuuja_K = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
+                pozycja.PARENT.Zal2_1b_Kontynuuja_M = Helper.SetTabIntValue(row, ref colIndex, rowNumber, 1, errors);
             }
 
             errors.ZaimportowanePozycje++;
@@ -1190,10 +1190,10 @@ namespace GWOP2Excel.Controllers
             colIndex = 0;
             wiersz = wiersz + 1;
             colIndex++;
-            int aaa = wiersz - 1;
-            pozycja.Mikro = Helper.ParseTabDecimalValue(row, ref colIndex, aaa, 6, errors).Value;
-            pozycja.Male = Helper.ParseTabDecimalValue(row, ref colIndex, aaa, 6, errors).Value;
-            pozycja.Srednie = Helper.ParseTabDecimalValue(row, ref colIndex, aaa, 6, errors).Value;
+            int rowNumber = wiersz - 1;
+            pozycja.Mikro = Helper.ParseTabDecimalValue(row, ref colIndex, rowNumber, 6, errors).Value;
+            pozycja.Male = Helper.ParseTabDecimalValue(row, ref colIndex, rowNumber, 6, errors).Value;
+            pozycja.Srednie = Helper.ParseTabDecimalValue(row, ref colIndex, rowNumber, 6, errors).Value;
             errors.ZaimportowanePozycje++;
         }
 
@@ -1270,7 +1270,7 @@ namespace GWOP2Excel.Controllers
         }
 
 
-        #endregion importZalacznik2ile_methods
+        #endregion importZalacznik2Tab1To5Methods
 
     }//end class
 
