@@ -106,7 +106,7 @@ namespace GWOP2Excel
         public static T Parse<T> (string value) {
             T targetValue = default( T );
             if ( !String.IsNullOrEmpty( value ) ) {
-                System.ComponentModel.TypeConverter converter = System.ComponentModel.TypeDescriptor.GetConverter( typeof( T ) );
+                TypeConverter converter = TypeDescriptor.GetConverter( typeof( T ) );
                 targetValue =  (T)converter.ConvertFrom( value );
             }
             return targetValue;
@@ -125,8 +125,8 @@ namespace GWOP2Excel
                 return;
             }
 
-            float height = (float)12.75 * lines;
-            if (height > (float)409) {
+            float height = 12.75f * lines;
+            if (height > 409) {
                 excelWorkSheet.Rows[rowIndex].Height = 409;
             }
             else {
@@ -621,9 +621,7 @@ namespace GWOP2Excel
 
             foreach (FileInfo NazwaSzablonuFile in NazwaSzablonuXLS)
             {
-                string strFilename = NazwaSzablonuFile.FullName;
-                string strNazwaPliku = strFilename;
-                return strNazwaPliku;
+                return NazwaSzablonuFile.FullName;
             }
 
             return String.Empty;
@@ -965,9 +963,7 @@ namespace GWOP2Excel
 
                 excelWorkSheet.Rows[wiersz].Cells[KOLUMNA_CROSS - 1].Value = pozycja.CROSS_FINANCING_2_XLS;
                 excelWorkSheet.Rows[wiersz].Cells[KOLUMNA_ZADANIA_ZLECONE - 1].Value = pozycja.ZADANIA_ZLECONE_2_XLS;
-                string kolumnNumer = String.Format("B{0}", wiersz);
                 excelWorkSheet.Rows[wiersz].Cells[KOLUMNA_NUMER_DOKUMENTU - 1].Value = pozycja.NUMER_DOKUMENTU;
-                string kolumnInnyNumer = String.Format("C{0}", wiersz);
                 excelWorkSheet.Rows[wiersz].Cells[KOLUMNA_NUMER_INNY - 1].Value = pozycja.NUMER_INNY;
                 if (pozycja.DOKUMENT_DATA_WYSTAWIENIA.HasValue)
                     excelWorkSheet.Rows[wiersz].Cells[KOLUMNA_DATA_WYSTAWIENIA - 1].Value = pozycja.DOKUMENT_DATA_WYSTAWIENIA_2_XML;

@@ -85,7 +85,7 @@ namespace GWOP2Excel.Controllers
                         errors.Cancelled = true;
                         break;
                     }
-                    backgroundWorker.ReportProgress(Convert.ToInt32(rowIndex * 100 / rowsCount));
+                    backgroundWorker.ReportProgress(rowIndex * 100 / rowsCount);
                     ImportRow(worksheet.Rows[rowIndex], ref biezaceZadanie);
 
                     rowIndex++;
@@ -639,7 +639,6 @@ namespace GWOP2Excel.Controllers
             }
 
 
-            cells = row.Cells;
             obj = cells[colIndex++].Value;
             if (obj != null && !pozycja.TylkoO)
             {
@@ -653,7 +652,6 @@ namespace GWOP2Excel.Controllers
                     Helper.SetTabTextValue(wiersz, row, colIndex, pozycja.Row.MrMp.Mr.K, obj.ToString(), 7, errors);
                 }
 
-                cells = row.Cells;
                 obj = cells[colIndex++].Value;
                 if (obj != null)
                     if (Decimal.TryParse(obj.ToString(), out parseResult))
@@ -674,7 +672,6 @@ namespace GWOP2Excel.Controllers
 
 
 
-            cells = row.Cells;
             obj = cells[colIndex++].Value;
 
             if (obj != null)
@@ -696,7 +693,6 @@ namespace GWOP2Excel.Controllers
 
 
 
-            cells = row.Cells;
             obj = cells[colIndex++].Value;
 
             if (!pozycja.TylkoO && (obj != null))
@@ -711,7 +707,6 @@ namespace GWOP2Excel.Controllers
                     Helper.SetTabTextValue(wiersz, row, colIndex, pozycja.Row.MrMp.Mp.K, obj.ToString(), 7, errors);
                 }
 
-                cells = row.Cells;
                 obj = cells[colIndex++].Value;
                 if (obj != null)
                     if (Decimal.TryParse(obj.ToString(), out parseResult))
@@ -728,7 +723,6 @@ namespace GWOP2Excel.Controllers
             }
 
 
-            cells = row.Cells;
             obj = cells[colIndex++].Value;
 
             if (obj != null)
@@ -784,7 +778,7 @@ namespace GWOP2Excel.Controllers
             }
 
 
-            obj = cells[colIndex++].Value;
+            colIndex++;
             errors.ZaimportowanePozycje++;
         }
 
@@ -930,15 +924,15 @@ namespace GWOP2Excel.Controllers
 
             pozycja.Zakonczyly_K = Helper.SetTabIntValue(row, ref colIndex, wiersz, 8, errors);
             pozycja.Zakonczyly_M = Helper.SetTabIntValue(row, ref colIndex, wiersz, 8, errors);
-            cells = row.Cells; obj = cells[colIndex++].Value;
+            colIndex++;
 
             pozycja.Kontynuuja_K = Helper.SetTabIntValue(row, ref colIndex, wiersz, 8, errors);
             pozycja.Kontynuuja_M = Helper.SetTabIntValue(row, ref colIndex, wiersz, 8, errors);
-            cells = row.Cells; obj = cells[colIndex++].Value;
+            colIndex++;
 
             pozycja.Efektywnosc_K = Helper.ParseTabDecimalValue(row, ref colIndex, wiersz, 8, errors);
             pozycja.Efektywnosc_M = Helper.ParseTabDecimalValue(row, ref colIndex, wiersz, 8, errors);
-            cells = row.Cells; obj = cells[colIndex++].Value; obj = row.Cells[colIndex].Value;
+            colIndex++;
             errors.ZaimportowanePozycje++;
         }
 
